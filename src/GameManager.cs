@@ -93,7 +93,7 @@ public class GameManager : MonoSingleton<GameManager>
     {
         // Restores normal time in case gameplay left it paused or slowed.
         Time.timeScale = 1f;
-        LevelManager.Instance.LoadLevel(LevelManager.Instance.m_CurrentLevel);
+        LevelManager.Instance.LoadLevel(LevelManager.Instance.m_CurrentLevel, false);
     }
 
     /// <summary>

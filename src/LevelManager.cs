@@ -1,4 +1,4 @@
-using KWCore.Utils;
+using DradaVia.Utils;
 using KWGameplay;
 using System;
 using System.Collections;

@@ -1,0 +1,6 @@
+/// <summary>
+///  A chunk of a level
+/// </summary>
+public interface IChunkInterface
+{
+}
