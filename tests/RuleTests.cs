@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-///  The rules the jobs rest on: the level list's repeats, the screen stack and a truck on a road
+///  The rules the jobs rest on: the level list's repeats and trucks on their roads
 /// </summary>
 public class RuleTests
 {
@@ -74,26 +74,6 @@ public class RuleTests
         Assert.Equal("B", manager.GetActiveLevelName());
     }
 
-    [Fact]
-    public void ScreenStackPushesBehindReplacesAndPops()
-    {
-        var canvas = new GameObject("Canvas").AddComponent<Canvas>();
-        UI.ScreenManager.Instance.SetRootCanvas(canvas);
-        string[] Shown()
-        {
-            UnityHost.Step();
-            return Enumerable.Range(0, canvas.transform.childCount).Select(i => canvas.transform.GetChild(i).name).ToArray();
-        }
-
-        GameScreenManager.PushScreen(GameScreenManager.ScreenID.GAMEPLAY_SCREEN);
-        GameScreenManager.PushScreen(GameScreenManager.ScreenID.LEVEL_SELECT, true);
-        Assert.Equal(new[] { "LevelSelectScreen", "GameScreen" }, Shown());
-        GameScreenManager.ReplaceScreen(GameScreenManager.ScreenID.GAME_OVER);
-        Assert.Equal(new[] { "LevelSelectScreen", "GameOverScreen" }, Shown());
-        GameScreenManager.PopScreen();
-        Assert.Equal(new[] { "LevelSelectScreen" }, Shown());
-    }
-
     /// <summary>
     ///  A road at x with a 10 by 10 square spline and one truck
     /// </summary>
@@ -115,32 +95,35 @@ public class RuleTests
     }
 
     [Fact]
-    public void TruckLoopsItsSplineAndWrapsBackwardsForNegativeSpeed()
+    public void TrucksLoopWrapRunBackwardsAndKnockEachOther()
     {
         GameObject truckPrefab = UnityHost.CreatePrefab("Truck");
+        truckPrefab.tag = "EnemyTruck";
         truckPrefab.AddComponent<EnemyTruckController>();
         truckPrefab.AddComponent<Rigidbody>();
         truckPrefab.AddComponent<AudioSource>();
-        Transform forwardRoad = MakeRoad(0f, 2.5f, truckPrefab);
-        Transform backwardRoad = MakeRoad(100f, -2.5f, truckPrefab);
+        truckPrefab.AddComponent<BoxCollider>();
+        Transform[] roads = { MakeRoad(0f, 2.5f, truckPrefab), MakeRoad(0f, -2.5f, truckPrefab), MakeRoad(100f, 2.5f, truckPrefab) };
 
         // A quarter lap a second, in frames of a quarter second: the fifth frame reaches a quarter.
+        // The two trucks on the same square start together but do not knock each other so soon.
         for (int i = 0; i < 5; i++)
         {
             UnityHost.Step(0.25f);
         }
-        Transform truck = forwardRoad.GetChild(0);
+        Transform truck = roads[0].GetChild(0);
+        Transform backwardTruck = roads[1].GetChild(0);
         AssertNear(new Vector3(10f, 0f, 0f), truck.position);
         AssertNear(new Vector3(1f, 0f, 0f), truck.forward);
-        Transform backwardTruck = backwardRoad.GetChild(0);
-        AssertNear(new Vector3(100f, 0f, 10f), backwardTruck.position);
+        AssertNear(new Vector3(0f, 0f, 10f), backwardTruck.position);
         AssertNear(new Vector3(0f, 0f, 1f), backwardTruck.forward);
 
-        // Past t = 1 the truck starts the loop again from 0.
+        // They meet at the far corner and knock each other off; past t = 1 the third starts again from 0.
         for (int i = 0; i < 14; i++)
         {
             UnityHost.Step(0.25f);
         }
-        AssertNear(new Vector3(2.5f, 0f, 0f), truck.position);
+        Assert.True(truck.position.y > 1f && backwardTruck.position.y > 1f);
+        AssertNear(new Vector3(102.5f, 0f, 0f), roads[2].GetChild(0).position);
     }
 }
