@@ -147,9 +147,7 @@ public class CarController : MonoBehaviour, ICarInterface
             // The spin animation is scrubbed to the same fraction so the turn finishes as the car
             // reaches the space.
             m_animator.Play(animName, 0, t);
-            // Advances by the fixed step every frame, so the slide's real-time length depends on
-            // frame rate.
-            elapsedTime += Time.fixedDeltaTime;
+            elapsedTime += Time.deltaTime;
 
             yield return null;
         }
@@ -268,8 +266,8 @@ public class CarController : MonoBehaviour, ICarInterface
     private IEnumerator CallGameOver()
     {
         m_hasFailed = true;
-        // Defers the game over event by a frame so the crash force and shake start first.
-        yield return new WaitForSeconds(0f);
+        // Waits GAMEOVER_DELAY so the crash is seen before the Game Over screen covers it.
+        yield return new WaitForSeconds(GAMEOVER_DELAY);
         GameplayEvents.SendGameOverEvent();
     }
 

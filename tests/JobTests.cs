@@ -61,17 +61,32 @@ public class JobTests
     }
 
     [Fact]
-    public void DrivingCarParksInTheNextSpaceOfTheRoundabout()
+    public void DrivingCarCurvesIntoTheNextSpaceInTheTimeOfItsCurve()
     {
         Play.Boot();
         Play.TapWhenClear();
-        Program.Wait(1.5f);
         CarController car = Play.Cars[0];
+        AudioSource sound = car.GetComponent<AudioSource>();
+        // Frames of 1/30 s, not the fixed step.
+        for (int i = 0; i < 60 && car.m_State != CarController.CarState.PARK; i++)
+        {
+            UnityHost.Step(1f / 30f);
+        }
+        float parkedAt = Time.time;
+        Vector3 start = car.transform.position;
+        for (int i = 0; i < 60 && sound.playCount == 0; i++)
+        {
+            UnityHost.Step(1f / 30f);
+        }
+        // The curve point, pushed 10 along z, and the first space.
+        Vector3 curvePoint = new Vector3(0f, 0f, 56f);
+        float curveTime = (Vector3.Distance(start, curvePoint) + Vector3.Distance(curvePoint, new Vector3(-10f, 0f, 50f))) / 55f;
+        Assert.InRange(Time.time - parkedAt, curveTime, curveTime + 1f / 30f);
         Assert.Equal(CarController.CarState.PARK, car.m_State);
         Assert.Equal(-10f, car.transform.position.x, 2);
         Assert.Equal(50f, car.transform.position.z, 2);
         Assert.Equal("CarspinL", car.GetComponent<Animator>().playingState);
-        Assert.Equal(1, car.GetComponent<AudioSource>().playCount);
+        Assert.Equal(1, sound.playCount);
     }
 
     [Fact]
@@ -129,6 +144,10 @@ public class JobTests
     public void CarHittingATruckEndsTheGame()
     {
         Play.Boot();
+        float hitAt = 0f;
+        float gameOverAt = 0f;
+        GameplayEvents.CarHitTruck += () => hitAt = Time.time;
+        GameplayEvents.GameOver += () => gameOverAt = Time.time;
         Play.TapIntoTruck();
         Program.Wait(0.5f);
         Assert.Equal(CarController.CarState.CRASH, Play.Cars[0].m_State);
@@ -137,6 +156,7 @@ public class JobTests
         Assert.Equal(CarController.CarState.IDLE, Play.Cars[1].m_State);
         Program.Wait(2.5f);
         Assert.Equal(new[] { "GameOverScreen" }, Screens());
+        Assert.InRange(gameOverAt - hitAt, 1.999f, 2f + 1f / 60f);
     }
 
     [Fact]
