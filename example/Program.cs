@@ -94,19 +94,26 @@ public static class Program
     }
 
     /// <summary>
+    ///  The screens under the canvas, back to front
+    /// </summary>
+    public static string Screens()
+    {
+        Transform canvas = UnityEngine.Object.FindObjectOfType<Canvas>().transform;
+        return string.Join("+", Enumerable.Range(0, canvas.childCount).Select(i => canvas.GetChild(i).name));
+    }
+
+    /// <summary>
     ///  Screens, level, stage, the current chunk's cars, camera and audio, on one line
     /// </summary>
     public static string Status()
     {
         LevelManager levels = LevelManager.Instance;
-        Transform canvas = UnityEngine.Object.FindObjectOfType<Canvas>().transform;
-        string screens = string.Join("+", Enumerable.Range(0, canvas.childCount).Select(i => canvas.GetChild(i).name));
         string cars = (levels.GetLevelPipCount() == 0) ? "-"
             : string.Join(",", levels.GetCurrentChunck().GetComponentsInChildren<CarController>().Select(c => c.m_State));
         Camera camera = CameraController.Instance.GetComponent<Camera>();
         return string.Format(CultureInfo.InvariantCulture,
             "screens {0} | level {1} {2} | stage {3} of {4} | cars {5} | camera z {6:F1} fov {7:F0} | audio {8}",
-            screens, levels.m_CurrentLevel, levels.GetActiveLevelName(), levels.m_CurrentPip + 1, levels.GetLevelPipCount(),
+            Screens(), levels.m_CurrentLevel, levels.GetActiveLevelName(), levels.m_CurrentPip + 1, levels.GetLevelPipCount(),
             cars, camera.transform.position.z, camera.fieldOfView, GameManager.Instance.m_AudioEnabled ? "on" : "off");
     }
 }

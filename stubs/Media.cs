@@ -5,12 +5,10 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public string playingState { get; private set; }
-        public float normalizedTime { get; private set; }
 
         public void Play(string stateName, int layer, float normalizedTime)
         {
             playingState = stateName;
-            this.normalizedTime = normalizedTime;
         }
     }
 

@@ -41,11 +41,6 @@ namespace UnityEngine
             UnityHost.s_toDestroy.Add(obj);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Clone(original, null, false, Vector3.zero, Quaternion.identity);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return Clone(original, null, true, position, rotation);

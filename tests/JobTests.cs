@@ -10,12 +10,6 @@ using Xunit;
 /// </summary>
 public class JobTests
 {
-    private static string[] Screens()
-    {
-        Transform canvas = Object.FindObjectOfType<Canvas>().transform;
-        return Enumerable.Range(0, canvas.childCount).Select(i => canvas.GetChild(i).name).ToArray();
-    }
-
     private static T Find<T>(string name) where T : Component
     {
         return Object.FindObjectsOfType<T>().Single(c => c.name == name);
@@ -25,7 +19,7 @@ public class JobTests
     public void BootLoadsTheSavedLevelAndStage()
     {
         Play.Boot();
-        Assert.Equal(new[] { "GameScreen" }, Screens());
+        Assert.Equal("GameScreen", Program.Screens());
         Assert.Equal(117f, Find<ChunkController>("Chunk_02").transform.position.z);
         Assert.NotNull(Object.FindObjectsOfType<Transform>().SingleOrDefault(t => t.name == "GrassPlane"));
         Assert.Equal(new[] { CarController.CarState.IDLE, CarController.CarState.IDLE }, Play.Cars.Select(c => c.m_State));
@@ -118,7 +112,7 @@ public class JobTests
         Play.Boot();
         Play.WinStage();
         Play.WinStage();
-        Assert.Equal(new[] { "LevelCompleteScreen" }, Screens());
+        Assert.Equal("LevelCompleteScreen", Program.Screens());
         Assert.Equal(0, PlayerPrefs.GetInt("CurrentPip"));
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentLevel"));
         Assert.Equal(1, KWGameplay.GameProgressManager.Level);
@@ -133,7 +127,7 @@ public class JobTests
         Play.WinStage();
         GameManager.Instance.LoadLevel();
         Program.Wait(0.1f);
-        Assert.Equal(new[] { "GameScreen" }, Screens());
+        Assert.Equal("GameScreen", Program.Screens());
         Assert.Equal(3, Object.FindObjectsOfType<ChunkController>().Length);
         Assert.Equal("Level_02", LevelManager.Instance.GetActiveLevelName());
         Assert.Equal(0, LevelManager.Instance.m_CurrentPip);
@@ -155,7 +149,7 @@ public class JobTests
         Play.TapWhenClear();
         Assert.Equal(CarController.CarState.IDLE, Play.Cars[1].m_State);
         Program.Wait(2.5f);
-        Assert.Equal(new[] { "GameOverScreen" }, Screens());
+        Assert.Equal("GameOverScreen", Program.Screens());
         Assert.InRange(gameOverAt - hitAt, 1.999f, 2f + 1f / 60f);
     }
 
@@ -168,7 +162,7 @@ public class JobTests
         GameplayEvents.SendPipReset();
         GameScreenManager.ReplaceScreen(GameScreenManager.ScreenID.GAMEPLAY_SCREEN);
         Program.Wait(1f);
-        Assert.Equal(new[] { "GameScreen" }, Screens());
+        Assert.Equal("GameScreen", Program.Screens());
         Assert.Equal(new[] { CarController.CarState.IDLE, CarController.CarState.IDLE }, Play.Cars.Select(c => c.m_State));
         Play.TapWhenClear();
         Assert.Equal(CarController.CarState.DRIVE, Play.Cars[0].m_State);
@@ -177,10 +171,7 @@ public class JobTests
     [Fact]
     public void ReadiedChunkSpawnsTrucksSpreadAlongItsRoad()
     {
-        UnityHost.Reset();
-        Scenes.Register();
-        UnityHost.LoadScene(Scenes.BOOT);
-        Program.Wait(3f / 60f);
+        Play.Boot(false, 3f / 60f);
         Transform[] trucks = Play.Chunk.GetComponentsInChildren<EnemyTruckController>().Select(t => t.transform).ToArray();
         Spline spline = Play.Chunk.GetComponentsInChildren<Spline>()[0];
         Assert.Equal(2, trucks.Length);
@@ -209,12 +200,12 @@ public class JobTests
         Play.Boot();
         GameScreenManager.PushScreen(GameScreenManager.ScreenID.LEVEL_SELECT, true);
         Program.Wait(0.1f);
-        Assert.Equal(new[] { "LevelSelectScreen", "GameScreen" }, Screens());
+        Assert.Equal("LevelSelectScreen+GameScreen", Program.Screens());
         GameScreenManager.ReplaceScreen(GameScreenManager.ScreenID.GAME_OVER);
         Program.Wait(0.1f);
-        Assert.Equal(new[] { "LevelSelectScreen", "GameOverScreen" }, Screens());
+        Assert.Equal("LevelSelectScreen+GameOverScreen", Program.Screens());
         GameScreenManager.PopScreen();
         Program.Wait(0.1f);
-        Assert.Equal(new[] { "LevelSelectScreen" }, Screens());
+        Assert.Equal("LevelSelectScreen", Program.Screens());
     }
 }

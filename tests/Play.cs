@@ -8,14 +8,15 @@ using UnityEngine;
 public static class Play
 {
     /// <summary>
-    ///  Starts the game from the example's boot scene and lets the first queue settle
+    ///  Starts the game from the example's boot scene and runs it a while, by default until the first
+    ///  queue settles
     /// </summary>
-    public static void Boot(bool keepSavedValues = false)
+    public static void Boot(bool keepSavedValues = false, float seconds = 1f)
     {
         UnityHost.Reset(keepSavedValues);
         Scenes.Register();
         UnityHost.LoadScene(Scenes.BOOT);
-        Program.Wait(1f);
+        Program.Wait(seconds);
     }
 
     public static ChunkController Chunk

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using PrilaLia;
 using UnityEngine;
 using Xunit;
@@ -17,19 +16,6 @@ public class RuleTests
         UnityHost.Reset();
     }
 
-    private static void Set(object target, string field, object value)
-    {
-        for (System.Type type = target.GetType(); ; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-    }
-
     /// <summary>
     ///  A LevelManager woken in a scene with the given repeat buffer and level list
     /// </summary>
@@ -40,7 +26,7 @@ public class RuleTests
         {
             manager = new GameObject("LevelManager").AddComponent<LevelManager>();
             manager.m_reorderableLevelList = levels.Select(l => new MyReoderableList(l)).ToList();
-            Set(manager, "m_levelRepeatBuffer", repeatBuffer);
+            manager.Set("m_levelRepeatBuffer", repeatBuffer);
         });
         UnityHost.LoadScene("Levels");
         return manager;
@@ -81,11 +67,9 @@ public class RuleTests
     {
         var road = new GameObject("Road");
         road.transform.position = new Vector3(x, 0f, 0f);
-        Set(road.AddComponent<Spline>(), "m_points",
+        road.AddComponent<Spline>().Set("m_points",
             new[] { Vector3.zero, new Vector3(10f, 0f, 0f), new Vector3(10f, 0f, 10f), new Vector3(0f, 0f, 10f) });
-        Road component = road.AddComponent<Road>();
-        Set(component, "m_truckPrefab", truckPrefab);
-        Set(component, "m_truckSpeed", speed);
+        road.AddComponent<Road>().Set("m_truckPrefab", truckPrefab).Set("m_truckSpeed", speed);
         return road.transform;
     }
 
