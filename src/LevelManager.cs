@@ -178,13 +178,13 @@ public class LevelManager : MonoSingleton<LevelManager>
     /// <summary>
     /// Appends a copy of the entry m_levelRepeatBuffer places from the end. Example: 10 entries,
     /// buffer 3 copies entry 7 and the list grows to 11. If the buffer reaches past the start,
-    /// entry 0 is copied instead.
+    /// entry 0 is copied instead; a buffer of 0 copies the last entry.
     /// </summary>
     private void AddRepeatLevel()
     {
-        for (int i = m_reorderableLevelList.Count; i >= (m_reorderableLevelList.Count - m_levelRepeatBuffer); i--)
+        for (int i = m_reorderableLevelList.Count - 1; i >= 0; i--)
         {
-            if (i == 0 || i == (m_reorderableLevelList.Count - m_levelRepeatBuffer))
+            if (i == 0 || i <= (m_reorderableLevelList.Count - m_levelRepeatBuffer))
             {
                 string toGrab = m_reorderableLevelList[i].stringvalue;
                 m_reorderableLevelList.Add(new MyReoderableList(toGrab));

@@ -52,6 +52,12 @@ public class RuleTests
         GameplayEvents.SendLevelCompleteEvent();
         Assert.Equal(new[] { "A", "B", "A" }, Names(manager));
 
+        // The default buffer of 0 repeats the last entry.
+        UnityHost.Reset();
+        manager = LoadLevelManager(0, "A", "B");
+        GameplayEvents.SendLevelCompleteEvent();
+        Assert.Equal(new[] { "A", "B", "B" }, Names(manager));
+
         // A saved level past the list at wake adds as many repeats as it needs.
         UnityHost.Reset();
         PlayerPrefs.SetInt("CurrentLevel", 4);
