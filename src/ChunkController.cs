@@ -183,8 +183,8 @@ public class ChunkController : MonoBehaviour, IChunkInterface
     private void Update()
     {
         // True only when no UI element is selected, so taps on UI buttons do not send cars.
-        bool eventSystemIsOverGameObject = (EventSystem.current.currentSelectedGameObject == null);
-        if ((m_chunkReady && m_canUpdate) && eventSystemIsOverGameObject)
+        bool noObjectSelected = (EventSystem.current.currentSelectedGameObject == null);
+        if ((m_chunkReady && m_canUpdate) && noObjectSelected)
         {
             // After sending a car, input is ignored for a short cooldown so a held press sends at
             // most one car per 0.15s.
