@@ -66,7 +66,7 @@ public class CarController : MonoBehaviour, ICarInterface
         m_chunkController = chunkController;
         // Pitch rises with queue position: car 3 of 6 spaces gives 1 + (3/6)/2 = 1.25, so later
         // cars sound higher, up to just under 1.5.
-        m_audioSource.pitch = 1+((float)carNum / (float)chunkController.GetParkingSpaceNum()) / 2f;
+        m_audioSource.pitch = 1+((float)carNum / chunkController.GetParkingSpaceNum()) / 2f;
     }
 
     /// <summary>

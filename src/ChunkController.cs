@@ -167,8 +167,7 @@ public class ChunkController : MonoBehaviour, IChunkInterface
                 // Spacing is zero for the first idle car, so it takes the wait point itself and
                 // each later idle car sits three units behind.
                 pos.z -= spacing;
-                Vector3 newLoc = pos;
-                m_chunkCars[i].GetComponent<CarController>().MoveCarUp(newLoc, m_firstCar);   
+                m_chunkCars[i].GetComponent<CarController>().MoveCarUp(pos, m_firstCar);   
                 spacing = SPACE_BETWEEN_CARS;
                 // Only the first idle car in the chunk's lifetime reports readiness; the flag
                 // stays false until a reset.

@@ -92,11 +92,10 @@ public class EnemyTruckController : MonoBehaviour, ITruckInterface
             // Wraps to the start once past the end, so trucks loop the spline endlessly.
             if (m_time > MAX_T)
             {
-                m_time = 0f;
+                m_time = MIN_T;
             }
 
-            Vector3 translationDirection = m_spline.GetPoint(t);
-            transform.position = translationDirection;
+            transform.position = m_spline.GetPoint(t);
             SplineRotation();
             m_lastPosition = transform.position;
         }

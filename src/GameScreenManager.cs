@@ -68,7 +68,6 @@ public static class GameScreenManager
     {
         // The enum value is used directly as the array index, so adding a screen needs a path in
         // the same position.
-        int screenVal = (int)screen;
-        return ScreenNames[screenVal];
+        return ScreenNames[(int)screen];
     }
 }
